@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Hostpanel.Sdk.Plugins.Registrar;
+
+namespace Renrelia.Hostpanel.Plugins.Dynadot.Domain;
+
+/// <summary>
+/// Holds values as given; Years and nameservers are not checked here.
+/// </summary>
+internal sealed record DynadotPurchase(
+    DynadotDomainName Domain,
+    int Years,
+    bool Privacy,
+    IReadOnlyList<string> Nameservers,
+    DynadotRoleContacts? Contacts);

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace Renrelia.Hostpanel.Plugins.Dynadot.Infrastructure.Wire;
+
+/// <summary>
+/// Read shape for transfer status, holding one item per listed transfer.
+/// </summary>
+internal sealed record DynadotTransferDataWire(IReadOnlyList<DynadotTransferItemWire> DomainTransferStatusList);
