@@ -82,7 +82,7 @@ internal sealed class DynadotOrderOperations
 
         // The flag is turned into the option that ApplyRenewOptionAsync compares against the
         // domain's current one.
-        DynadotRenewOption wanted = context.AutoRenew ? DynadotRenewOption.AutoRenew : DynadotRenewOption.Manual;
+        DynadotRenewOption wanted = context.AutoRenew ? DynadotRenewOption.Auto : DynadotRenewOption.DoNot;
 
         // The domain is looked up first, so repeating a registration for a domain the account
         // already holds is answered from that record instead of being bought again.

@@ -67,9 +67,9 @@ internal sealed class DynadotSettingsOperations
             return DynadotOutcomes.ActionFailure(loadFailure);
         }
 
-        // Turning renewal off maps to None. Any other renew option on record counts as different
+        // Turning renewal off maps to DoNot. Any other renew option on record counts as different
         // from both values, so it is overwritten.
-        var wanted = context.Enabled ? DynadotRenewOption.Automatic : DynadotRenewOption.None;
+        var wanted = context.Enabled ? DynadotRenewOption.Auto : DynadotRenewOption.DoNot;
         if (loaded.Value.RenewOption == wanted)
         {
             return OperationResult<RegistrarRefusalReason>.AlreadyDone();

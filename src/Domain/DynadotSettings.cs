@@ -18,6 +18,6 @@ internal static class DynadotSettings
         read(ApiKeyKey),
         read(ApiSecretKey),
         ApiPassword: null,
-        Endpoint: null,
+        ApiUrl: null,
         string.Equals(read(TestModeKey), TrueText, StringComparison.OrdinalIgnoreCase));
 }

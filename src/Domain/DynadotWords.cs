@@ -202,17 +202,18 @@ internal static class DynadotWords
         };
 
     /// <summary>
-    /// Request and reply spellings are both lowercase. A shared record type outside these six
+    /// Request and reply spellings are both lowercase. A shared record type outside these seven
     /// cannot be written and reads back as null.
     /// </summary>
     private static readonly IReadOnlyDictionary<RegistrarDnsRecordType, string> RecordWords =
         new Dictionary<RegistrarDnsRecordType, string>
         {
             [RegistrarDnsRecordType.A] = "a",
-            [RegistrarDnsRecordType.AAAA] = "aaaa",
-            [RegistrarDnsRecordType.CNAME] = "cname",
-            [RegistrarDnsRecordType.MX] = "mx",
-            [RegistrarDnsRecordType.TXT] = "txt",
-            [RegistrarDnsRecordType.NS] = "ns",
+            [RegistrarDnsRecordType.Aaaa] = "aaaa",
+            [RegistrarDnsRecordType.Cname] = "cname",
+            [RegistrarDnsRecordType.Mx] = "mx",
+            [RegistrarDnsRecordType.Txt] = "txt",
+            [RegistrarDnsRecordType.Srv] = "srv",
+            [RegistrarDnsRecordType.Ns] = "ns",
         };
 }

@@ -33,7 +33,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply<DynadotDomainInfo>> GetDomainAsync(DynadotConnection connection, DynadotDomainName domain, CancellationToken ct)
     {
-        DynadotCall call = new("GetDomain", HttpMethod.Get, DynadotPaths.Domain(domain.Name), domain.Name, retry: true);
+        DynadotCall call = new("GetDomain", HttpMethod.Get, DynadotPaths.Domain(domain.Name), domain.Name, Signed: true);
         // A reply that the reader cannot turn into domain info is unexpected rather than an empty
         // answer.
         return QueryAsync(connection, call, reply => DynadotDomainReader.Read(domain, DynadotAnswers.Data<DynadotDomainDataWire>(call, reply))
@@ -43,8 +43,8 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply<RegistrarAvailability>> CheckAvailabilityAsync(DynadotConnection connection, DynadotDomainName domain, CancellationToken ct)
     {
-        // Retry is off for this call, unlike the other domain calls.
-        DynadotCall call = new("CheckAvailability", HttpMethod.Get, DynadotPaths.DomainResource(domain.Name, "search"), domain.Name, retry: false);
+        // This call goes unsigned, unlike the other domain calls.
+        DynadotCall call = new("CheckAvailability", HttpMethod.Get, DynadotPaths.DomainResource(domain.Name, "search"), domain.Name, Signed: false);
         return QueryAsync(connection, call, reply => ReadAvailability(call, reply), ct);
     }
 
@@ -57,7 +57,7 @@ internal sealed class DynadotApiClient : IDynadotApi
                                               purchase.Privacy);
 
         DynadotCall call = new("Register", HttpMethod.Post, DynadotPaths.DomainResource(purchase.Domain.Name, "register"),
-                               purchase.Domain.Name, retry: true, body: DynadotJson.Write(body));
+                               purchase.Domain.Name, Signed: true, JsonBody: DynadotJson.Write(body));
         return QueryAsync(connection, call, reply => ReadExpiry(call, reply), ct);
     }
 
@@ -65,7 +65,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     public Task<DynadotReply<DynadotExpiry>> RenewAsync(DynadotConnection connection, DynadotDomainName domain, int years, int expiryYear, CancellationToken ct)
     {
         DynadotCall call = new("Renew", HttpMethod.Post, DynadotPaths.DomainResource(domain.Name, "renew"),
-                               domain.Name, retry: true, body: DynadotJson.Write(new DynadotRenewBodyWire(years, expiryYear)));
+                               domain.Name, Signed: true, JsonBody: DynadotJson.Write(new DynadotRenewBodyWire(years, expiryYear)));
         return QueryAsync(connection, call, reply => ReadExpiry(call, reply), ct);
     }
 
@@ -75,15 +75,15 @@ internal sealed class DynadotApiClient : IDynadotApi
         // A transfer-in always asks for one year and never sends nameservers.
         DynadotOrderBodyWire body = OrderBody(1, transfer.EppCode, transfer.Contacts, null, transfer.Privacy);
         DynadotCall call = new("TransferIn", HttpMethod.Post, DynadotPaths.DomainResource(transfer.Domain.Name, "transfer_in"),
-                               transfer.Domain.Name, retry: true, body: DynadotJson.Write(body));
+                               transfer.Domain.Name, Signed: true, JsonBody: DynadotJson.Write(body));
         return ChangeAsync(connection, call, ct);
     }
 
     /// <inheritdoc />
     public Task<DynadotReply<IReadOnlyList<DynadotTransferOrder>>> GetTransfersAsync(DynadotConnection connection, DynadotDomainName domain, CancellationToken ct)
     {
-        // Retry is off here as well.
-        DynadotCall call = new("GetTransfers", HttpMethod.Get, DynadotPaths.TransferStatus(domain.Name), domain.Name, retry: false);
+        // This call goes unsigned as well.
+        DynadotCall call = new("GetTransfers", HttpMethod.Get, DynadotPaths.TransferStatus(domain.Name), domain.Name, Signed: false);
         return QueryAsync(connection, call, reply => ReadTransfers(call, reply), ct);
     }
 
@@ -93,7 +93,7 @@ internal sealed class DynadotApiClient : IDynadotApi
         // The path is built from the order id, while the domain name is both the subject for
         // failure handling and part of the body.
         DynadotCall call = new("CancelTransfer", HttpMethod.Post, DynadotPaths.Order(order.OrderId, "cancel_transfer"),
-                               domain.Name, retry: true, body: DynadotJson.Write(new DynadotCancelBodyWire(domain.Name)));
+                               domain.Name, Signed: true, JsonBody: DynadotJson.Write(new DynadotCancelBodyWire(domain.Name)));
         return ChangeAsync(connection, call, ct);
     }
 
@@ -101,7 +101,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     public Task<DynadotReply<RegistrarEppCode>> GetAuthCodeAsync(DynadotConnection connection, DynadotDomainName domain, CancellationToken ct)
     {
         DynadotCall call = new("GetAuthCode", HttpMethod.Get, DynadotPaths.DomainResource(domain.Name, "transfer_auth_code"),
-                               domain.Name, retry: true);
+                               domain.Name, Signed: true);
 
         return QueryAsync(connection, call, reply =>
         {
@@ -146,7 +146,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     {
         // Contact and account calls carry no domain, so their failures are classified with a null
         // subject.
-        DynadotCall call = new("GetContact", HttpMethod.Get, DynadotPaths.Contact(contactId.Id), null, retry: true);
+        DynadotCall call = new("GetContact", HttpMethod.Get, DynadotPaths.Contact(contactId.Id), null, Signed: true);
 
         return QueryAsync(connection, call, reply =>
         {
@@ -161,8 +161,8 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply<DynadotContactId>> CreateContactAsync(DynadotConnection connection, RegistrarContact contact, CancellationToken ct)
     {
-        DynadotCall call = new("CreateContact", HttpMethod.Post, "/restful/v2/contacts", null, retry: true,
-                               body: DynadotJson.Write(new DynadotContactBodyWire(DynadotContactMapper.ToWire(contact))));
+        DynadotCall call = new("CreateContact", HttpMethod.Post, "/restful/v2/contacts", null, Signed: true,
+                               JsonBody: DynadotJson.Write(new DynadotContactBodyWire(DynadotContactMapper.ToWire(contact))));
 
         return QueryAsync(connection, call, reply =>
         {
@@ -183,10 +183,10 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply> AddRecordAsync(DynadotConnection connection, DynadotDomainName domain, RegistrarDnsRecord record, CancellationToken ct)
     {
-        // An added record is built with endOfUrl true, while a removed record passes null.
+        // An added record is built with addToCurrent true, while a removed record passes null.
         DynadotCall call = new("AddRecord", HttpMethod.Post, DynadotPaths.DomainResource(domain.Name, "records"),
-                               domain.Name, retry: true,
-                               body: DynadotJson.Write(DynadotRecordMapper.ToBody(record, endOfUrl: true)));
+                               domain.Name, Signed: true,
+                               JsonBody: DynadotJson.Write(DynadotRecordMapper.ToBody(record, addToCurrent: true)));
         return ChangeAsync(connection, call, ct);
     }
 
@@ -194,15 +194,15 @@ internal sealed class DynadotApiClient : IDynadotApi
     public Task<DynadotReply> RemoveRecordAsync(DynadotConnection connection, DynadotDomainName domain, RegistrarDnsRecord record, CancellationToken ct)
     {
         DynadotCall call = new("RemoveRecord", HttpMethod.Delete, DynadotPaths.DomainResource(domain.Name, "records"),
-                               domain.Name, retry: true,
-                               body: DynadotJson.Write(DynadotRecordMapper.ToBody(record, endOfUrl: null)));
+                               domain.Name, Signed: true,
+                               JsonBody: DynadotJson.Write(DynadotRecordMapper.ToBody(record, addToCurrent: null)));
         return ChangeAsync(connection, call, ct);
     }
 
     /// <inheritdoc />
     public Task<DynadotReply> GetAccountAsync(DynadotConnection connection, CancellationToken ct)
     {
-        DynadotCall call = new("GetAccount", HttpMethod.Get, "/restful/v2/accounts/info", null, retry: true);
+        DynadotCall call = new("GetAccount", HttpMethod.Get, "/restful/v2/accounts/info", null, Signed: true);
         // No account data is read or returned; the caller learns only whether the call was
         // accepted or refused.
         return ChangeAsync(connection, call, ct);
@@ -211,25 +211,25 @@ internal sealed class DynadotApiClient : IDynadotApi
     private static DynadotOrderBodyWire OrderBody(int years, string? authCode, DynadotRoleContacts contacts,
                                                   IReadOnlyList<string>? nameservers, bool privacy)
     {
-        // The privacy flag maps to exactly two settings: true becomes Full and false becomes None.
+        // The privacy flag maps to exactly two settings: true becomes Full and false becomes Off.
         DynadotOrderWire order = new(years, authCode,
                                      DynadotContactMapper.ToWire(contacts.Registrant),
                                      DynadotContactMapper.ToWire(contacts.Admin),
                                      DynadotContactMapper.ToWire(contacts.Technical),
                                      DynadotContactMapper.ToWire(contacts.Billing),
                                      nameservers,
-                                     DynadotWords.Word(privacy ? DynadotPrivacy.Full : DynadotPrivacy.None));
+                                     DynadotWords.Word(privacy ? DynadotPrivacy.Full : DynadotPrivacy.Off));
         return new DynadotOrderBodyWire(order);
     }
 
     /// <summary>
-    /// Every setting change goes through this helper, so every one is a retried PUT on a resource
+    /// Every setting change goes through this helper, so every one is a signed PUT on a resource
     /// of the domain.
     /// </summary>
     private static DynadotCall Put<TBody>(string operation, DynadotDomainName domain, string resource, TBody body)
     {
         return new DynadotCall(operation, HttpMethod.Put, DynadotPaths.DomainResource(domain.Name, resource),
-                               domain.Name, retry: true, body: DynadotJson.Write(body));
+                               domain.Name, Signed: true, JsonBody: DynadotJson.Write(body));
     }
 
     private static RegistrarAvailability ReadAvailability(DynadotCall call, DynadotHttpReply reply)

@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Linq;
 using System.Text.Json;
+using Renrelia.Hostpanel.Plugins.Dynadot.Domain;
 
 namespace Renrelia.Hostpanel.Plugins.Dynadot.Infrastructure.Mapping;
 
@@ -63,6 +64,23 @@ internal static class DynadotWireValues
 
         seconds = (int)value;
         return true;
+    }
+
+    /// <summary>Whether a Yes/No member carries a flag, or is absent.</summary>
+    /// <param name="element">The member.</param>
+    /// <param name="value">The flag.</param>
+    /// <returns>Whether the member is well formed.</returns>
+    public static bool TryFlag(JsonElement? element, out bool? value)
+    {
+        value = null;
+        if (element is not { ValueKind: not JsonValueKind.Null } member)
+        {
+            return true;
+        }
+
+        // Only the words DynadotWords.Flag knows are well formed; a JSON true or "yes" is not.
+        value = member.ValueKind == JsonValueKind.String ? DynadotWords.Flag(member.GetString()) : null;
+        return value is not null;
     }
 
     private static bool TryWholeNumber(JsonElement member, out long number)
