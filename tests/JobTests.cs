@@ -204,7 +204,8 @@ public sealed class JobTests
     [Fact]
     public async Task GetContact()
     {
-        await _host.RegisterAsync("owned.com");
+        RegistrarContact admin = DomainRulesTests.Ana with { FirstName = "Bea" };
+        await Gateway.RegisterAsync(new(_host.Connection, "owned.com", 1, DomainRulesTests.Ana, new(Admin: admin), [], false, false), default);
 
         var contact = await Gateway.GetContactAsync(_host.On("owned.com"), default);
         Assert.Equal((ResultOutcome.Done, DynadotContacts.Normalize(DomainRulesTests.Ana)), (contact.Outcome, contact.Value));
