@@ -16,6 +16,7 @@ public sealed class DynadotStandIn(TimeProvider time) : HttpMessageHandler
     private const string Pending = "Created";
     private const string ZoneTtl = "3600";
     private const string NoDomain = "Can not find the domain in the account.";
+    private const string OwnedAlready = "The domain is already owned by your account and cannot be purchased again.";
 
     private readonly object _gate = new();
     private readonly Dictionary<string, string> _secrets = new(StringComparer.Ordinal);
@@ -141,7 +142,7 @@ public sealed class DynadotStandIn(TimeProvider time) : HttpMessageHandler
     {
         if (Owned(account, name) is not null)
         {
-            return Refuse(HttpStatusCode.Conflict, "The domain is already owned by your account and cannot be purchased again.");
+            return Refuse(HttpStatusCode.Conflict, OwnedAlready);
         }
 
         if (_names.ContainsKey(name))
@@ -192,7 +193,7 @@ public sealed class DynadotStandIn(TimeProvider time) : HttpMessageHandler
     {
         if (Owned(account, name) is not null)
         {
-            return Refuse(HttpStatusCode.Conflict, "The domain is already owned by your account and cannot be purchased again.");
+            return Refuse(HttpStatusCode.Conflict, OwnedAlready);
         }
 
         if (_orders.Any(held => held.Name == name && held.Status == Pending))
