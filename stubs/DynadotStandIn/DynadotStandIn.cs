@@ -16,6 +16,7 @@ public sealed class DynadotStandIn(TimeProvider time) : HttpMessageHandler
     private const string Pending = "Created";
     private const string ZoneTtl = "3600";
     private const string NoDomain = "Can not find the domain in the account.";
+    private const string NoContact = "Can not find the contact.";
     private const string OwnedAlready = "The domain is already owned by your account and cannot be purchased again.";
 
     private readonly object _gate = new();
@@ -187,7 +188,7 @@ public sealed class DynadotStandIn(TimeProvider time) : HttpMessageHandler
         int.TryParse(id, CultureInfo.InvariantCulture, out int contactId) &&
         _contacts.TryGetValue(contactId, out var held) && held.Account == account
             ? Done(new JsonObject { ["contact"] = held.Contact.DeepClone() })
-            : Refuse(HttpStatusCode.NotFound, "Can not find the contact.");
+            : Refuse(HttpStatusCode.NotFound, NoContact);
 
     private (HttpStatusCode, JsonObject) TransferIn(string account, string name, JsonObject order)
     {
@@ -258,7 +259,7 @@ public sealed class DynadotStandIn(TimeProvider time) : HttpMessageHandler
                     .Select(role => (int)sent![role]!).ToArray();
                 if (roles.Any(id => !_contacts.TryGetValue(id, out var contact) || contact.Account != account))
                 {
-                    return Refuse(HttpStatusCode.NotFound, "Can not find the contact.");
+                    return Refuse(HttpStatusCode.NotFound, NoContact);
                 }
 
                 held.Roles = roles;
