@@ -59,7 +59,7 @@ internal sealed class DynadotOrderOperations
 
         // Refused before any request. For example, 0 or 11 years is rejected, while 1 through 10
         // is allowed.
-        if (context.Years is < 1 or > 10)
+        if (context.Years is < DynadotLimits.MinYears or > DynadotLimits.MaxYears)
         {
             return Refused(RegistrarRefusalReason.InvalidRegistration);
         }
@@ -132,7 +132,7 @@ internal sealed class DynadotOrderOperations
     public async Task<ValueResult<RegistrarOrder, RegistrarRefusalReason>> RenewAsync(
         RegistrarRenewContext context, CancellationToken ct)
     {
-        if (context.Years is < 1 or > 10)
+        if (context.Years is < DynadotLimits.MinYears or > DynadotLimits.MaxYears)
         {
             return Refused(RegistrarRefusalReason.InvalidRegistration);
         }
@@ -148,7 +148,7 @@ internal sealed class DynadotOrderOperations
         // guessing one.
         DateTimeOffset expiresAt = loaded.Value.ExpiresAt
                                    ?? throw new DynadotApiException(
-                                       "GetDomain", DynadotUnavailableKind.Unexpected, null, "none");
+                                       DynadotOperations.GetDomain, DynadotUnavailableKind.Unexpected, null, DynadotApiException.NoRequest);
 
         // Срок у регистратора уже дальше известного на запрошенные годы: продление уже прошло.
         if (context.CurrentExpiresAt is { } known && expiresAt >= known.AddYears(context.Years))
@@ -210,7 +210,7 @@ internal sealed class DynadotOrderOperations
         // the purchase or lookup before it has already succeeded.
         if (reply.Failure is not null)
         {
-            throw new DynadotApiException("SetRenewOption", DynadotUnavailableKind.Incomplete, null, "none");
+            throw new DynadotApiException(DynadotOperations.SetRenewOption, DynadotUnavailableKind.Incomplete, null, DynadotApiException.NoRequest);
         }
     }
 

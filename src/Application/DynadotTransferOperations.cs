@@ -53,7 +53,7 @@ internal sealed class DynadotTransferOperations
 
         // Only one-year transfers are accepted. Any other term, including 0, is refused before the
         // API is called.
-        if (context.Years != 1)
+        if (context.Years != DynadotLimits.TransferYears)
         {
             return Refused(RegistrarRefusalReason.RegistrarOperationFailed);
         }

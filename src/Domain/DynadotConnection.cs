@@ -28,7 +28,7 @@ internal sealed record DynadotConnection(string Key, string Secret, Uri BaseUri)
     private static bool IsCredential(string text)
     {
         // Allows 1 to 128 characters, each an ASCII letter, digit, hyphen or underscore.
-        return text.Length is >= 1 and <= 128 &&
+        return text.Length is >= DynadotLimits.MinLength and <= DynadotLimits.MaxCredentialLength &&
                text.All(character => char.IsAsciiLetterOrDigit(character) || character is '-' or '_');
     }
 

@@ -18,8 +18,8 @@ internal static class DynadotDnsRecords
         DynadotHostName.IsRecordName(record.Host) &&
         !string.IsNullOrWhiteSpace(record.Value) &&
         record.Ttl >= 0 &&
-        !(record.Type == RegistrarDnsRecordType.Srv && record.Host == "@") &&
-        (record.Type != RegistrarDnsRecordType.Mx || record.Priority is >= 0 and <= 65535);
+        !(record.Type == RegistrarDnsRecordType.Srv && record.Host == DynadotHostName.Apex) &&
+        (record.Type != RegistrarDnsRecordType.Mx || record.Priority is >= 0 and <= DynadotLimits.MaxPriority);
 
     /// <summary>
     /// TXT values compare exactly. Other values ignore case, surrounding spaces and trailing dots,

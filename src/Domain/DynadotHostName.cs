@@ -12,7 +12,7 @@ internal static class DynadotHostName
     /// <summary>
     /// 1–63 ASCII letters, digits or hyphens, with no hyphen at either end.
     /// </summary>
-    public static bool IsLabel(string label) => label.Length is >= 1 and <= DynadotLimits.MaxLabelLength &&
+    public static bool IsLabel(string label) => label.Length is >= DynadotLimits.MinLength and <= DynadotLimits.MaxLabelLength &&
                                                label[0] != '-' && label[^1] != '-' &&
                                                label.All(character => char.IsAsciiLetterOrDigit(character) || character == '-');
 
@@ -63,6 +63,6 @@ internal static class DynadotHostName
     /// Unlike IsLabel, also allows underscores and edge hyphens; empty labels fail.
     /// </summary>
     private static bool IsRecordLabel(string label) => label == Wildcard ||
-                                                       (label.Length is >= 1 and <= DynadotLimits.MaxLabelLength &&
+                                                       (label.Length is >= DynadotLimits.MinLength and <= DynadotLimits.MaxLabelLength &&
                                                         label.All(character => char.IsAsciiLetterOrDigit(character) || character is '-' or '_'));
 }

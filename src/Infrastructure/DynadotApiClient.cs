@@ -33,7 +33,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply<DynadotDomainInfo>> GetDomainAsync(DynadotConnection connection, DynadotDomainName domain, CancellationToken ct)
     {
-        DynadotCall call = new("GetDomain", HttpMethod.Get, DynadotPaths.Domain(domain.Name), domain.Name, Signed: true);
+        DynadotCall call = new(DynadotOperations.GetDomain, HttpMethod.Get, DynadotPaths.Domain(domain.Name), domain.Name, Signed: true);
         // A reply that the reader cannot turn into domain info is unexpected rather than an empty
         // answer.
         return QueryAsync(connection, call, reply => DynadotDomainReader.Read(domain, DynadotAnswers.Data<DynadotDomainDataWire>(call, reply))
@@ -44,7 +44,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     public Task<DynadotReply<RegistrarAvailability>> CheckAvailabilityAsync(DynadotConnection connection, DynadotDomainName domain, CancellationToken ct)
     {
         // This call goes unsigned, unlike the other domain calls.
-        DynadotCall call = new("CheckAvailability", HttpMethod.Get, DynadotPaths.DomainResource(domain.Name, "search"), domain.Name, Signed: false);
+        DynadotCall call = new(DynadotOperations.CheckAvailability, HttpMethod.Get, DynadotPaths.DomainResource(domain.Name, DynadotResources.Search), domain.Name, Signed: false);
         return QueryAsync(connection, call, reply => ReadAvailability(call, reply), ct);
     }
 
@@ -56,7 +56,7 @@ internal sealed class DynadotApiClient : IDynadotApi
                                               purchase.Nameservers.Count == 0 ? null : purchase.Nameservers,
                                               purchase.Privacy);
 
-        DynadotCall call = new("Register", HttpMethod.Post, DynadotPaths.DomainResource(purchase.Domain.Name, "register"),
+        DynadotCall call = new(DynadotOperations.Register, HttpMethod.Post, DynadotPaths.DomainResource(purchase.Domain.Name, DynadotResources.Register),
                                purchase.Domain.Name, Signed: true, JsonBody: DynadotJson.Write(body));
         return QueryAsync(connection, call, reply => ReadExpiry(call, reply), ct);
     }
@@ -64,7 +64,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply<DynadotExpiry>> RenewAsync(DynadotConnection connection, DynadotDomainName domain, int years, int expiryYear, CancellationToken ct)
     {
-        DynadotCall call = new("Renew", HttpMethod.Post, DynadotPaths.DomainResource(domain.Name, "renew"),
+        DynadotCall call = new(DynadotOperations.Renew, HttpMethod.Post, DynadotPaths.DomainResource(domain.Name, DynadotResources.Renew),
                                domain.Name, Signed: true, JsonBody: DynadotJson.Write(new DynadotRenewBodyWire(years, expiryYear)));
         return QueryAsync(connection, call, reply => ReadExpiry(call, reply), ct);
     }
@@ -73,8 +73,8 @@ internal sealed class DynadotApiClient : IDynadotApi
     public Task<DynadotReply> TransferInAsync(DynadotConnection connection, DynadotTransfer transfer, CancellationToken ct)
     {
         // A transfer-in always asks for one year and never sends nameservers.
-        DynadotOrderBodyWire body = OrderBody(1, transfer.EppCode, transfer.Contacts, null, transfer.Privacy);
-        DynadotCall call = new("TransferIn", HttpMethod.Post, DynadotPaths.DomainResource(transfer.Domain.Name, "transfer_in"),
+        DynadotOrderBodyWire body = OrderBody(DynadotLimits.TransferYears, transfer.EppCode, transfer.Contacts, null, transfer.Privacy);
+        DynadotCall call = new(DynadotOperations.TransferIn, HttpMethod.Post, DynadotPaths.DomainResource(transfer.Domain.Name, DynadotResources.TransferIn),
                                transfer.Domain.Name, Signed: true, JsonBody: DynadotJson.Write(body));
         return ChangeAsync(connection, call, ct);
     }
@@ -83,7 +83,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     public Task<DynadotReply<IReadOnlyList<DynadotTransferOrder>>> GetTransfersAsync(DynadotConnection connection, DynadotDomainName domain, CancellationToken ct)
     {
         // This call goes unsigned as well.
-        DynadotCall call = new("GetTransfers", HttpMethod.Get, DynadotPaths.TransferStatus(domain.Name), domain.Name, Signed: false);
+        DynadotCall call = new(DynadotOperations.GetTransfers, HttpMethod.Get, DynadotPaths.TransferStatus(domain.Name), domain.Name, Signed: false);
         return QueryAsync(connection, call, reply => ReadTransfers(call, reply), ct);
     }
 
@@ -92,7 +92,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     {
         // The path is built from the order id, while the domain name is both the subject for
         // failure handling and part of the body.
-        DynadotCall call = new("CancelTransfer", HttpMethod.Post, DynadotPaths.Order(order.OrderId, "cancel_transfer"),
+        DynadotCall call = new(DynadotOperations.CancelTransfer, HttpMethod.Post, DynadotPaths.Order(order.OrderId, DynadotResources.CancelTransfer),
                                domain.Name, Signed: true, JsonBody: DynadotJson.Write(new DynadotCancelBodyWire(domain.Name)));
         return ChangeAsync(connection, call, ct);
     }
@@ -100,7 +100,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply<RegistrarEppCode>> GetAuthCodeAsync(DynadotConnection connection, DynadotDomainName domain, CancellationToken ct)
     {
-        DynadotCall call = new("GetAuthCode", HttpMethod.Get, DynadotPaths.DomainResource(domain.Name, "transfer_auth_code"),
+        DynadotCall call = new(DynadotOperations.GetAuthCode, HttpMethod.Get, DynadotPaths.DomainResource(domain.Name, DynadotResources.AuthCode),
                                domain.Name, Signed: true);
 
         return QueryAsync(connection, call, reply =>
@@ -116,14 +116,14 @@ internal sealed class DynadotApiClient : IDynadotApi
     public Task<DynadotReply> SetNameserversAsync(DynadotConnection connection, DynadotDomainName domain, IReadOnlyList<string> nameservers, CancellationToken ct)
     {
         DynadotNameserversBodyWire body = new(nameservers);
-        return ChangeAsync(connection, Put("SetNameservers", domain, "nameservers", body), ct);
+        return ChangeAsync(connection, Put(DynadotOperations.SetNameservers, domain, DynadotResources.Nameservers, body), ct);
     }
 
     /// <inheritdoc />
     public Task<DynadotReply> SetRenewOptionAsync(DynadotConnection connection, DynadotDomainName domain, DynadotRenewOption option, CancellationToken ct)
     {
         DynadotRenewOptionBodyWire body = new(DynadotWords.Word(option));
-        DynadotCall call = Put("SetRenewOption", domain, "renew_option", body);
+        DynadotCall call = Put(DynadotOperations.SetRenewOption, domain, DynadotResources.RenewOption, body);
         return ChangeAsync(connection, call, ct);
     }
 
@@ -131,14 +131,14 @@ internal sealed class DynadotApiClient : IDynadotApi
     public Task<DynadotReply> SetPrivacyAsync(DynadotConnection connection, DynadotDomainName domain, DynadotPrivacy privacy, CancellationToken ct)
     {
         DynadotPrivacyBodyWire body = new(DynadotWords.Word(privacy));
-        return ChangeAsync(connection, Put("SetPrivacy", domain, "privacy", body), ct);
+        return ChangeAsync(connection, Put(DynadotOperations.SetPrivacy, domain, DynadotResources.Privacy, body), ct);
     }
 
     /// <inheritdoc />
     public Task<DynadotReply> SetLockAsync(DynadotConnection connection, DynadotDomainName domain, bool locked, CancellationToken ct)
     {
         DynadotLockBodyWire body = new(locked);
-        return ChangeAsync(connection, Put("SetLock", domain, "domain_lock", body), ct);
+        return ChangeAsync(connection, Put(DynadotOperations.SetLock, domain, DynadotResources.Lock, body), ct);
     }
 
     /// <inheritdoc />
@@ -146,7 +146,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     {
         // Contact and account calls carry no domain, so their failures are classified with a null
         // subject.
-        DynadotCall call = new("GetContact", HttpMethod.Get, DynadotPaths.Contact(contactId.Id), null, Signed: true);
+        DynadotCall call = new(DynadotOperations.GetContact, HttpMethod.Get, DynadotPaths.Contact(contactId.Id), null, Signed: true);
 
         return QueryAsync(connection, call, reply =>
         {
@@ -161,7 +161,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply<DynadotContactId>> CreateContactAsync(DynadotConnection connection, RegistrarContact contact, CancellationToken ct)
     {
-        DynadotCall call = new("CreateContact", HttpMethod.Post, "/restful/v2/contacts", null, Signed: true,
+        DynadotCall call = new(DynadotOperations.CreateContact, HttpMethod.Post, DynadotPaths.Contacts, null, Signed: true,
                                JsonBody: DynadotJson.Write(new DynadotContactBodyWire(DynadotContactMapper.ToWire(contact))));
 
         return QueryAsync(connection, call, reply =>
@@ -177,14 +177,14 @@ internal sealed class DynadotApiClient : IDynadotApi
     {
         // One contact fills all four roles: registrant, admin, technical and billing.
         DynadotDomainContactsBodyWire body = new(contactId.Id, contactId.Id, contactId.Id, contactId.Id);
-        return ChangeAsync(connection, Put("SetContacts", domain, "contacts", body), ct);
+        return ChangeAsync(connection, Put(DynadotOperations.SetContacts, domain, DynadotResources.DomainContacts, body), ct);
     }
 
     /// <inheritdoc />
     public Task<DynadotReply> AddRecordAsync(DynadotConnection connection, DynadotDomainName domain, RegistrarDnsRecord record, CancellationToken ct)
     {
         // An added record is built with addToCurrent true, while a removed record passes null.
-        DynadotCall call = new("AddRecord", HttpMethod.Post, DynadotPaths.DomainResource(domain.Name, "records"),
+        DynadotCall call = new(DynadotOperations.AddRecord, HttpMethod.Post, DynadotPaths.DomainResource(domain.Name, DynadotResources.Records),
                                domain.Name, Signed: true,
                                JsonBody: DynadotJson.Write(DynadotRecordMapper.ToBody(record, addToCurrent: true)));
         return ChangeAsync(connection, call, ct);
@@ -193,7 +193,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply> RemoveRecordAsync(DynadotConnection connection, DynadotDomainName domain, RegistrarDnsRecord record, CancellationToken ct)
     {
-        DynadotCall call = new("RemoveRecord", HttpMethod.Delete, DynadotPaths.DomainResource(domain.Name, "records"),
+        DynadotCall call = new(DynadotOperations.RemoveRecord, HttpMethod.Delete, DynadotPaths.DomainResource(domain.Name, DynadotResources.Records),
                                domain.Name, Signed: true,
                                JsonBody: DynadotJson.Write(DynadotRecordMapper.ToBody(record, addToCurrent: null)));
         return ChangeAsync(connection, call, ct);
@@ -202,7 +202,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// <inheritdoc />
     public Task<DynadotReply> GetAccountAsync(DynadotConnection connection, CancellationToken ct)
     {
-        DynadotCall call = new("GetAccount", HttpMethod.Get, "/restful/v2/accounts/info", null, Signed: true);
+        DynadotCall call = new(DynadotOperations.GetAccount, HttpMethod.Get, DynadotPaths.Account, null, Signed: true);
         // No account data is read or returned; the caller learns only whether the call was
         // accepted or refused.
         return ChangeAsync(connection, call, ct);

@@ -18,7 +18,6 @@ internal sealed class DynadotHttp
     private const string JsonMediaType = "application/json";
     private const string RequestIdHeader = "X-Request-ID";
     private const string SignatureHeader = "X-Signature";
-    private const int MaxResponseBodyBytes = 4 * 1024 * 1024;
 
     private readonly IPanelTransport _transport;
     private readonly TimeSpan _deadline;
@@ -58,7 +57,7 @@ internal sealed class DynadotHttp
             }
 
             // The cap is 4 * 1024 * 1024 = 4,194,304 bytes.
-            byte[] bytes = await _http.ReadBoundedAsync(response, MaxResponseBodyBytes, _deadline, ct);
+            byte[] bytes = await _http.ReadBoundedAsync(response, DynadotLimits.MaxResponseBytes, _deadline, ct);
             return new DynadotHttpReply(response.StatusCode, Encoding.UTF8.GetString(bytes), requestId);
         }
         catch (PluginHttpException failure)

@@ -21,7 +21,7 @@ internal static class DynadotPaths
     public static string DomainResource(string name, string resource) => Domain(name) + "/" + resource;
 
     /// <summary>A name's inbound transfer status.</summary>
-    public static string TransferStatus(string name) => DomainResource(name, "transfer_status") + "?transfer_type=transfer_in";
+    public static string TransferStatus(string name) => DomainResource(name, DynadotResources.TransferStatus) + "?transfer_type=transfer_in";
 
     /// <summary>One contact set.</summary>
     public static string Contact(int contactId) => Root + "/contacts/" + contactId.ToString(CultureInfo.InvariantCulture);

@@ -39,7 +39,7 @@ internal static class DynadotDomainReader
 
         DynadotGlueWire? glue = info.GlueInfo;
         // Only the exact lower-case glue type "dns" counts as a hosted zone.
-        bool hosted = string.Equals(glue?.GlueType, "dns", StringComparison.Ordinal);
+        bool hosted = string.Equals(glue?.GlueType, DynadotWords.HostedZone, StringComparison.Ordinal);
         // Nameservers are read whatever the glue type; records are read only for a hosted zone.
         if (!ReadNameservers(glue, out IReadOnlyList<string> nameservers) || !ReadRecords(glue, hosted, out IReadOnlyList<RegistrarDnsRecord> records))
         {

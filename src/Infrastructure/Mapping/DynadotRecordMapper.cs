@@ -10,11 +10,6 @@ namespace Renrelia.Hostpanel.Plugins.Dynadot.Infrastructure.Mapping;
 /// <summary>Converts neutral records to and from the Dynadot record fields.</summary>
 internal static class DynadotRecordMapper
 {
-    /// <summary>
-    /// The host that marks an apex record; every other host is a subdomain.
-    /// </summary>
-    private const string Apex = "@";
-
     /// <summary>The Dynadot sets a neutral record belongs in, at most one each.</summary>
     /// <param name="record">The neutral record.</param>
     /// <param name="addToCurrent">Whether the zone is hosted already.</param>
@@ -27,7 +22,7 @@ internal static class DynadotRecordMapper
 
         // An apex record goes only in the main set and any other host only in the sub set, so
         // exactly one set is non-null.
-        return record.Host == Apex
+        return record.Host == DynadotHostName.Apex
             ? new DynadotRecordsBodyWire([new DynadotMainRecordWire(word, record.Value, priority)], null, addToCurrent)
             : new DynadotRecordsBodyWire(null, [new DynadotSubRecordWire(record.Host, word, record.Value, priority)], addToCurrent);
     }
@@ -40,7 +35,7 @@ internal static class DynadotRecordMapper
     public static RegistrarDnsRecord? FromMain(DynadotMainRecordWire wire, int ttl, out bool valid)
     {
         // Apex answers carry no host of their own and take "@".
-        return Read(Apex, wire.RecordType, wire.RecordValue1, wire.RecordValue2, ttl, out valid);
+        return Read(DynadotHostName.Apex, wire.RecordType, wire.RecordValue1, wire.RecordValue2, ttl, out valid);
     }
 
     /// <summary>The neutral record for a subdomain answer, or <see langword="null"/> when it is malformed.</summary>
