@@ -34,15 +34,15 @@ internal sealed class DynadotAccountOperations
     {
         // Without a usable connection no request is made, and the test reports the connection as
         // not configured.
-        var to = DynadotConnection.TryCreate(context.Connection);
-        if (to is null)
+        var connection = DynadotConnection.TryCreate(context.Connection);
+        if (connection is null)
         {
             return PanelConnectionTestResult.Failed(PanelConnectionOutcome.ConnectionNotConfigured);
         }
 
         try
         {
-            var reply = await _api.GetAccountAsync(to, ct);
+            var reply = await _api.GetAccountAsync(connection, ct);
             // Only an access-denied failure counts as an authentication problem. Every other
             // reported failure is shown as unreachable.
             return reply.Failure is null

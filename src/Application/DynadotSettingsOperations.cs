@@ -9,7 +9,7 @@ namespace Renrelia.Hostpanel.Plugins.Dynadot.Application;
 
 /// <summary>
 /// Operations that change a domain's settings: nameservers, contacts, the registrar lock, auto-renewal and WHOIS privacy. Each one loads
-/// the domain notebook first, works out whether the setting already holds the wanted value (saying so without a useless write), and then
+/// the domain first, works out whether the setting already holds the wanted value (saying so without a useless write), and then
 /// reads the answer to find out whether Dynadot accepted or refused it.
 /// </summary>
 internal sealed class DynadotSettingsOperations
@@ -19,7 +19,7 @@ internal sealed class DynadotSettingsOperations
 
     /// <summary>Instantiate the operations.</summary>
     /// <param name="api">Dynadot's answering interface.</param>
-    /// <param name="loader">Turns findings into a loaded domain notebook.</param>
+    /// <param name="loader">Loads the domain and the connection it was read with.</param>
     public DynadotSettingsOperations(IDynadotApi api, DynadotDomainLoader loader)
     {
         _api = api;
@@ -145,8 +145,8 @@ internal sealed class DynadotSettingsOperations
         }
 
         var registrant = await _api.GetContactAsync(loaded.Connection, new DynadotContactId(registrantId), ct);
-        return registrant.Failure is { } profileFailure
-            ? DynadotOutcomes.ValueFailure<RegistrarContact>(profileFailure)
+        return registrant.Failure is { } contactFailure
+            ? DynadotOutcomes.ValueFailure<RegistrarContact>(contactFailure)
             : ValueResult<RegistrarContact, RegistrarRefusalReason>.Done(registrant.Value);
     }
 

@@ -21,8 +21,8 @@ internal sealed record DynadotConnection(string Key, string Secret, Uri BaseUri)
         }
 
         var environment = connection.TestMode ? DynadotEnvironment.Sandbox : DynadotEnvironment.Live;
-        var base_ = ResolveBase(connection.ApiUrl, environment);
-        return base_ is null ? null : new(key, secret, base_);
+        var baseUri = ResolveBase(connection.ApiUrl, environment);
+        return baseUri is null ? null : new(key, secret, baseUri);
     }
 
     private static bool IsCredential(string text)
