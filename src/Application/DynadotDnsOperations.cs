@@ -3,7 +3,6 @@ using Hostpanel.Sdk.Plugins.Registrar;
 using Hostpanel.Sdk.Plugins.Results;
 using Renrelia.Hostpanel.Plugins.Dynadot.Application.Interfaces;
 using Renrelia.Hostpanel.Plugins.Dynadot.Domain;
-using Renrelia.Hostpanel.Plugins.Dynadot.Domain.Enums;
 
 namespace Renrelia.Hostpanel.Plugins.Dynadot.Application;
 

@@ -104,7 +104,7 @@ internal sealed class DynadotTransferOperations
 
         var request = new DynadotTransfer(
             domain,
-            context.EppCode!.Trim(),
+            context.EppCode.Trim(),
             context.WhoisPrivacy,
             DynadotContacts.RolesOf(context.Contact, context.RoleContacts));
 
@@ -241,7 +241,7 @@ internal sealed class DynadotTransferOperations
         DynadotReply<RegistrarEppCode> authCode = await _api.GetAuthCodeAsync(loaded.Connection, loaded.Name, ct);
 
         return (failure = authCode.Failure) is null
-            ? ValueResult<RegistrarEppCode, RegistrarRefusalReason>.Done(authCode.Value!)
+            ? ValueResult<RegistrarEppCode, RegistrarRefusalReason>.Done(authCode.Value)
             : DynadotOutcomes.ValueFailure<RegistrarEppCode>(failure.Value);
     }
 

@@ -1,6 +1,3 @@
-using System.Text.Json;
-using Renrelia.Hostpanel.Plugins.Dynadot.Domain.Enums;
-
 namespace Renrelia.Hostpanel.Plugins.Dynadot.Domain;
 
 /// <summary>The names of the operations performed against Dynadot's API.</summary>

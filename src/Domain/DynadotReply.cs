@@ -35,7 +35,7 @@ internal sealed class DynadotReply<T>
     /// <summary>
     /// Throws for a refused reply; check Failure before reading.
     /// </summary>
-    public T Value => _value ?? throw new System.InvalidOperationException("A refused call read nothing.");
+    public T Value => _value ?? throw new InvalidOperationException("A refused call read nothing.");
 
     public static DynadotReply<T> Answered(T value) => new(value, null);
 

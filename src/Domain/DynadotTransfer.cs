@@ -1,5 +1,4 @@
 using System.Text;
-using Hostpanel.Sdk.Plugins.Registrar;
 
 namespace Renrelia.Hostpanel.Plugins.Dynadot.Domain;
 

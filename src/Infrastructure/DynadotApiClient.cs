@@ -123,8 +123,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     public Task<DynadotReply> SetRenewOptionAsync(DynadotConnection connection, DynadotDomainName domain, DynadotRenewOption option, CancellationToken ct)
     {
         DynadotRenewOptionBodyWire body = new(DynadotWords.Word(option));
-        DynadotCall call = Put(DynadotOperations.SetRenewOption, domain, DynadotResources.RenewOption, body);
-        return ChangeAsync(connection, call, ct);
+        return ChangeAsync(connection, Put(DynadotOperations.SetRenewOption, domain, DynadotResources.RenewOption, body), ct);
     }
 
     /// <inheritdoc />
@@ -294,7 +293,7 @@ internal sealed class DynadotApiClient : IDynadotApi
     /// leaves as an exception, not as a refusal.
     /// </summary>
     private async Task<DynadotReply<T>> QueryAsync<T>(DynadotConnection connection, DynadotCall call,
-                                                      System.Func<DynadotHttpReply, T> read, CancellationToken ct) where T : class
+                                                      Func<DynadotHttpReply, T> read, CancellationToken ct) where T : class
     {
         DynadotHttpReply reply = await _http.SendAsync(connection, call, ct);
 

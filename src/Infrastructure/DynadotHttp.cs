@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Http.Headers;
 using System.Text;
+using Hostpanel.Sdk.Plugins.Enums;
 using Hostpanel.Sdk.Plugins.Http;
 using Hostpanel.Sdk.Plugins.Provisioning;
 using Renrelia.Hostpanel.Plugins.Dynadot.Domain;
@@ -71,11 +72,11 @@ internal sealed class DynadotHttp
     /// <summary>
     /// Any SDK fault without its own mapping, present or future, is reported as Unreachable.
     /// </summary>
-    private static DynadotUnavailableKind KindOf(global::Hostpanel.Sdk.Plugins.Enums.PluginHttpFault fault) => fault switch
+    private static DynadotUnavailableKind KindOf(PluginHttpFault fault) => fault switch
     {
-        global::Hostpanel.Sdk.Plugins.Enums.PluginHttpFault.TooLarge => DynadotUnavailableKind.TooLarge,
-        global::Hostpanel.Sdk.Plugins.Enums.PluginHttpFault.RedirectedAway => DynadotUnavailableKind.RedirectedAway,
-        global::Hostpanel.Sdk.Plugins.Enums.PluginHttpFault.TimedOut => DynadotUnavailableKind.TimedOut,
+        PluginHttpFault.TooLarge => DynadotUnavailableKind.TooLarge,
+        PluginHttpFault.RedirectedAway => DynadotUnavailableKind.RedirectedAway,
+        PluginHttpFault.TimedOut => DynadotUnavailableKind.TimedOut,
         _ => DynadotUnavailableKind.Unreachable,
     };
 

@@ -78,7 +78,7 @@ internal static class DynadotDomainReader
         // empty list.
         if (!hosted || glue is null)
         {
-            return !hosted || glue is null;
+            return true;
         }
 
         // An absent TTL reads as 0 and is applied to every record. A malformed TTL declines the

@@ -1,6 +1,5 @@
 using System.Net;
 using System.Text;
-using Renrelia.Hostpanel.Plugins.Dynadot.Domain;
 using Renrelia.Hostpanel.Plugins.Dynadot.Infrastructure.Wire;
 
 namespace Renrelia.Hostpanel.Plugins.Dynadot.Infrastructure.Mapping;

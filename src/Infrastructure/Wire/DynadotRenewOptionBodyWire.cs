@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace Renrelia.Hostpanel.Plugins.Dynadot.Infrastructure.Wire;
 
 /// <summary>

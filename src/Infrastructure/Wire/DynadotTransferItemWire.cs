@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.Text.Json;
 
 namespace Renrelia.Hostpanel.Plugins.Dynadot.Infrastructure.Wire;
