@@ -14,7 +14,7 @@ internal sealed record DynadotCall(
     string Operation,
     HttpMethod Method,
     string PathAndQuery,
-    string Subject,
+    string? Subject,
     bool Signed,
     string? JsonBody = null)
 {

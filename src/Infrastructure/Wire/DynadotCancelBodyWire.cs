@@ -1,5 +1,4 @@
 namespace Renrelia.Hostpanel.Plugins.Dynadot.Infrastructure.Wire;
 
-/// <summary>The envelope cancel_pending_transfer returns: the domain name the cancellation applied to.
-/// Everything else Dynadot may send is ignored on decode.</summary>
+/// <summary>The cancel_transfer request body: the domain name the cancellation applies to.</summary>
 internal sealed record DynadotCancelBodyWire(string? DomainName);

@@ -4,12 +4,12 @@ namespace Renrelia.Hostpanel.Plugins.Dynadot.Infrastructure.Wire;
 
 internal sealed record DynadotOrderWire(
     int Duration,
-    string AuthCode,
+    string? AuthCode,
     DynadotContactWire RegistrantContact,
     DynadotContactWire AdminContact,
     DynadotContactWire TechContact,
     DynadotContactWire BillingContact,
-    IReadOnlyList<string> NameServerList,
+    IReadOnlyList<string>? NameServerList,
     string Privacy)
 {
     /// <summary>
